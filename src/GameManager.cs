@@ -127,7 +127,7 @@ public class GameManager : MonoBehaviour
                     {
                         // Destroyed or inactive spawners leave the list, and each one raises the
                         // enemy cap by 3.
-                        spawners.RemoveAt(i);
+                        spawners.RemoveAt(i--);
                         maxEnemies += 3;
                     }
                 }
@@ -137,7 +137,7 @@ public class GameManager : MonoBehaviour
                     // Destroyed enemies compare equal to null through Unity's overloaded equality.
                     if (currentEnemies[i] == null)
                     {
-                        currentEnemies.RemoveAt(i);
+                        currentEnemies.RemoveAt(i--);
                     }
                 }
 

@@ -71,9 +71,6 @@ public class PlayerController : MonoBehaviour
             playerInput = new PlayerInput();
             playerInput.PlayerMovement.Shoot.started += _s => Shoot();
             playerInput.PlayerMovement.Jump.started += _j => Jump();
-            // Jump is subscribed twice, so each press calls Jump two times; both can add force
-            // while still grounded.
-            playerInput.PlayerMovement.Jump.started += _j => Jump();
             playerInput.PlayerMovement.Sprint.started += _r1 => Sprint(true);
             playerInput.PlayerMovement.Sprint.canceled += _r2 => Sprint(false);
             playerInput.PlayerMovement.Crouch.started += _c1 => isCrouching = true;
