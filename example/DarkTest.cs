@@ -97,7 +97,9 @@ public static class DarkTest
             var enemy = Make<Enemy>("Enemy" + type, templates.transform);
             enemy.gameObject.layer = 11;
             enemy.enemyType = type;
-            enemy.rb = Body(enemy.gameObject);
+            // Mass 2 closes in at 2 units a second squared, so that their vaccines, which carry
+            // about 8 units, can reach the player.
+            enemy.rb = Body(enemy.gameObject, mass: 2);
             Box(enemy.gameObject, 1, 1, 1);
             // The hit box on layer 0, so that bullets reach it, a little larger than the body.
             var hitBox = Make<EnemyCollider>("HitBox", enemy.transform);

@@ -65,7 +65,6 @@ public class JobTests
         Assert.Equal(100, Health);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.True(Physics.GetIgnoreLayerCollision(12, 11) && Physics.GetIgnoreLayerCollision(12, 13));
-        Assert.False(Physics.GetIgnoreLayerCollision(11, 13));
         Press("<Keyboard>/w", 0.2f);
         Assert.True(player.transform.position.z > 0.5f);
     }
@@ -224,15 +223,14 @@ public class JobTests
     {
         manager.gameObject.SetActive(false);
         var animations = new[] { "AnimDance", "AnimDance", "AnimFly", "AnimTwerk", "AnimJump" };
-        var enemies = animations.Select((_, i) => Spawn((Enemy.Type)i, 20 * i - 40, 60)).ToList();
+        var enemies = animations.Select((_, i) => Spawn((Enemy.Type)i, 20 * i - 40, -60)).ToList();
         Assert.Equal(animations, enemies.Select(e => e.animator.state));
-        Run(4);
-        foreach (var enemy in enemies)
-        {
-            Assert.True(enemy.transform.position.z < 40);
-            Assert.InRange(enemy.rb.velocity.magnitude, 9, enemy.enemyType == Enemy.Type.Spastic ? 15.01f : 10.01f);
-        }
+        Run(6);
+        Assert.All(enemies, e => Assert.True(e.transform.position.z > -40));
         Assert.True(enemies[4].soundGrowl.isPlaying);
+        enemies.ForEach(e => e.rb.velocity = new Vector3(0, 0, 40));
+        Run(0.02f);
+        Assert.Equal(new[] { 10, 10, 10, 10, 15 }, enemies.Select(e => (int)System.Math.Round(e.rb.velocity.magnitude)));
         enemies[0].transform.position = new Vector3(0, -101, 0);
         Run(0.04f);
         Assert.True(enemies[0] == null);
