@@ -53,8 +53,9 @@ public class JobTests
         {
             enemy.transform.position = at;
             Run(0.02f);
-            thrown |= Object.FindObjectsOfType<Vaccine>().Length > flying;
-            flying = Object.FindObjectsOfType<Vaccine>().Length;
+            int now = Object.FindObjectsOfType<Vaccine>().Length;
+            thrown |= now > flying;
+            flying = now;
         }
         return thrown;
     }
