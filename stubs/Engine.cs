@@ -94,7 +94,7 @@ namespace UnityEngine
             SceneLoaded?.Invoke(sceneName);
         }
 
-        static List<MonoBehaviour> Live() => objects.SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.live).ToList();
+        static IEnumerable<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.live).ToList();
 
         static void Send(string method)
         {

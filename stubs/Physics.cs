@@ -94,8 +94,7 @@ namespace UnityEngine
             return !inside && near <= far;
         }
 
-        static List<BoxCollider> Boxes() =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<BoxCollider>().Where(b => b.enabled).ToList();
+        static List<BoxCollider> Boxes() => Object.FindObjectsOfType<BoxCollider>().Where(b => b.enabled).ToList();
 
         static Rigidbody BodyOf(Component part)
         {
@@ -113,7 +112,7 @@ namespace UnityEngine
         /// side out along the shallowest axis and gets OnCollisionEnter when the contact begins.</summary>
         internal static void Simulate()
         {
-            foreach (var body in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody>().Where(r => !r.isKinematic).ToList())
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic))
             {
                 body.velocity += Vector3.down * 9.81f * Time.fixedDeltaTime;
                 body.transform.position += body.velocity * Time.fixedDeltaTime;
