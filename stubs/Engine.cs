@@ -94,7 +94,7 @@ namespace UnityEngine
             SceneLoaded?.Invoke(sceneName);
         }
 
-        static IEnumerable<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.live).ToList();
+        static List<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.live).ToList();
 
         static void Send(string method)
         {
