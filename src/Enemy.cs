@@ -341,8 +341,9 @@ public class Enemy : MonoBehaviour
         healthSlider.value = health;
 
         // Destroy is deferred to the end of the frame, so the blood below still spawns on a
-        // killing hit.
-        if(health <= 0)
+        // killing hit. Only the hit that takes health to 0 kills, so another hit before the
+        // Destroy does not run Death again.
+        if(health <= 0 && health + damageAmount > 0)
         {
             healthSlider.value = 0;
             Death();

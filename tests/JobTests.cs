@@ -437,6 +437,8 @@ public class JobTests
         }
         var spastic = Spawn(Enemy.Type.Spastic, 0, 20);
         spastic.Damage(100, spastic.transform.position, -Vector3.forward);
+        // A second hit in the same frame, before the deferred Destroy, kills no more.
+        spastic.Damage(40, spastic.transform.position, -Vector3.forward);
         Assert.Equal(6, Object.FindObjectsOfType<Vaccine>().Length);
     }
 
