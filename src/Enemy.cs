@@ -349,13 +349,13 @@ public class Enemy : MonoBehaviour
             Death();
         }
 
-        var bloodParticlesTwo = objectPoolBlood.GetPooledObject();
-        if (bloodParticlesTwo != null)
+        var bloodGameObject = objectPoolBlood.GetPooledObject();
+        if (bloodGameObject != null)
         {
             // Blood sits 0.5 units along contactDirection from the hit point; bullets pass their
             // reversed travel vector.
-            bloodParticlesTwo.transform.position = contactPoint + contactDirection*0.5f;
-            var blood = bloodParticlesTwo.GetComponent<Blood>();
+            bloodGameObject.transform.position = contactPoint + contactDirection*0.5f;
+            var blood = bloodGameObject.GetComponent<Blood>();
             blood?.PlayBlood(contactDirection);
         }
     }

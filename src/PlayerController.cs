@@ -242,9 +242,9 @@ public class PlayerController : MonoBehaviour
         {
             // Mouse delta is scaled down and stick scaled up so both feel similar; both add if
             // present.
-            Vector2 mouseKeyboard = Mouse.current.delta.ReadValue() / 15;
-            mouseX += mouseKeyboard.x;
-            mouseY += mouseKeyboard.y;
+            Vector2 mouseDelta = Mouse.current.delta.ReadValue() / 15;
+            mouseX += mouseDelta.x;
+            mouseY += mouseDelta.y;
         }
         if (Gamepad.current != null)
         {

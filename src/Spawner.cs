@@ -8,7 +8,7 @@ public class Spawner : MonoBehaviour
     public Transform spawn;
     public Transform rotator;
     public Enemy[] enemyPrefabs;
-    GameManager gameManger;
+    GameManager gameManager;
     private int random;
     private GameObject player;
     private Vector3 spawnDirection;
