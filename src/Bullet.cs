@@ -32,7 +32,7 @@ public class Bullet : MonoBehaviour
 
         transform.position += direction * speed * Time.deltaTime;
 
-        var raycast = Physics2D.Raycast((Vector2)transform.position, (Vector2)direction, 3f, 1 << 9);
+        var raycast = Physics2D.Raycast(transform.position, direction, 3f, 1 << 9);
         
         if (raycast.collider != null)
         {

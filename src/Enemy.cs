@@ -268,7 +268,7 @@ public class Enemy : MonoBehaviour
                 var vaccine = bullet.GetComponent<Vaccine>();
                 // Six fixed directions are scaled by 0.2 and raised by 0.1. For example, Right
                 // (1,1,0) becomes (0.2, 0.3, 0).
-                vaccine.Shoot((point) * 0.2f + new Vector3(0, 0.1f, 0));
+                vaccine.Shoot(point * 0.2f + new Vector3(0, 0.1f, 0));
                 bullet.SetActive(true);
             }
         }
@@ -365,7 +365,7 @@ public class Enemy : MonoBehaviour
         var ragdoll = Instantiate(enemyRagdoll, body.position, body.rotation);
         // The ragdoll receives an impulse of (lookDirection + up) × 100, away from the player and
         // upward.
-        ragdoll.Kill((lookDirection + new Vector3(0,1,0)) * 100,player);
+        ragdoll.Kill((lookDirection + Vector3.up) * 100,player);
 
         if (enemyType == Type.Dance || enemyType == Type.Twerk || enemyType == Type.Walk)
         {

@@ -30,7 +30,7 @@ public class EnemyRagdoll : MonoBehaviour
 
             // Lifetime runs at 4× real time. Removal starts after 30 s (120 / 4), the body sinks
             // for 5 s more, then it is destroyed.
-            lifeTime += 1 * Time.deltaTime * 4;
+            lifeTime += Time.deltaTime * 4;
             if(lifeTime > maxLifeTime)
             {
                 if (!removing)

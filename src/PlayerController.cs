@@ -121,7 +121,7 @@ public class PlayerController : MonoBehaviour
             // body, so vertical aim counts.
             pooledGo.GetComponent<Bullet>().Shoot(cam.forward * 5f); // fire bullet
             pooledGo.SetActive(true);
-            shotSound = (!shotSound);
+            shotSound = !shotSound;
             if (shotSound)
                 audioSourceSoundShot1.Play();
             else

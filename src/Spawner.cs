@@ -63,7 +63,7 @@ public class Spawner : MonoBehaviour
         {
             // Sinks at 10 units per second and is destroyed once below y -20.
             transform.position -= Vector3.up * 10 * Time.deltaTime;
-            if (transform.position.y < (-20))
+            if (transform.position.y < -20)
                 Destroy(gameObject);
         }
     }
@@ -80,6 +80,6 @@ public class Spawner : MonoBehaviour
         // throws.
         random = Random.Range(0, enemyPrefabs.Length);
         var enemy = Instantiate(enemyPrefabs[random], spawn.position, spawn.rotation);
-        return (enemy);
+        return enemy;
     }
 }
